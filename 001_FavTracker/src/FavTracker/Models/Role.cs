@@ -1,0 +1,8 @@
+namespace FavTracker.Models
+{
+    public enum Role
+    {
+        User,
+        Admin
+    }
+}

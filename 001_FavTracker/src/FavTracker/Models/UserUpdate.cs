@@ -1,0 +1,7 @@
+namespace FavTracker.Models
+{
+    public class UserUpdate : UserInfo
+    {
+        public Role Role { get; set; }
+    }
+}

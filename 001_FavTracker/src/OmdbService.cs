@@ -1,0 +1,103 @@
+using System;
+using Microsoft.EntityFrameworkCore;
+using System.Net.Http;
+using System.Text.Json;
+using System.Net.Http.Json;
+using FavTracker.Models;
+
+using FavTracker;
+
+public class OmdbService
+{
+    public async Task<List<Film>> getOmdbByTitle(UserAndJwt user, string title)
+    {
+        if (!user.Valide())
+		{
+			throw new UtilisateurNonValide();
+		}
+		List<Film> films = new List<Film>();
+		FavTrackerContext context = new FavTrackerContext();
+		// Films already in the catalogue for this title come first, so OMDb results with the same
+		// imdbID are skipped below.
+		List<Film> PreviousFilmLisdt = await context.getFilms(title);
+		FilmService FilmService = new FilmService();
+		foreach(Film p in PreviousFilmLisdt)
+		{
+			films.Add(await FilmService.getFilm(p.Id));
+		}
+		HttpClientHandler clientHandler = new HttpClientHandler();
+		var httpClient = new HttpClient(clientHandler);
+		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
+		// The title is escaped for the query string; a null title becomes an empty search.
+		var temp = await httpClient.GetFromJsonAsync<OmdbFilmList>($"https://www.omdbapi.com/?s={Uri.EscapeDataString(title ?? "")}&apikey={api}");
+		if (temp == null)
+		{
+			throw new OmdbMoviesDontExist();
+		}
+		// An OMDb reply with no Search list, such as when nothing matches, is treated the same as
+		// no reply.
+		if (temp.Search == null)
+		{
+			throw new OmdbMoviesDontExist();
+		}
+		foreach (OmdbFilmResult m in temp.Search)
+		{
+			bool skip = false;
+			// Matching is on imdbID only, so an OMDb entry already in the list is never added
+			// twice.
+			foreach (Film f in films)
+			{
+				if (f.imdbID == m.imdbID)
+				{
+					skip = true;
+				}
+			}
+			if (!skip)
+			{
+				films.Add(new Film(m,user.datas));
+			}
+		}
+		foreach(Film m in films)
+		{
+			context.Add(m);
+		}
+		foreach(Film f in films)
+		{
+			// Illustrations of each listed film are deleted straight away by ExecuteDeleteAsync,
+			// before SaveChangesAsync stores the added films.
+			await context.illustrations.Where(i => i.FilmId == f.Id).ExecuteDeleteAsync();
+		}
+		await context.SaveChangesAsync();
+		await context.DisposeAsync();
+		return films;
+        				
+	}
+	public async Task importOmdbByimdbId(UserAndJwt user, string imdbId)
+	{
+		FavTrackerContext context = new FavTrackerContext();
+		// A film already stored with this imdbID stops the import before any OMDb request is made.
+		Film f = await context.films.SingleOrDefaultAsync(f => f.imdbID == imdbId);
+		if (f != null)
+		{
+			throw new FilmAlreadyExist();
+		}
+		if (!user.Valide())
+		{
+			throw new UtilisateurNonValide();
+		}
+		HttpClientHandler clientHandler = new HttpClientHandler();
+		var httpClient = new HttpClient(clientHandler);
+		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
+		var temp = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"https://www.omdbapi.com/?i={imdbId}&apikey={api}");
+		f = new Film(temp,user.datas);
+		foreach (Illustration i in f.illustration)
+		{
+			Console.WriteLine(i.url+"ààà");
+		}
+		
+		// Marks the whole new film graph as Added so SaveChangesAsync inserts it along with its
+		// illustrations.
+		context.Entry(f).State = EntityState.Added;
+		await context.SaveChangesAsync();
+	}
+}
