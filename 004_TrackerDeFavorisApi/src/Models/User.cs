@@ -1,11 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TrackerDeFavorisApi.Models;
-/// <summary>
-/// Tokens carry the role by name. Entity Framework stores it as an integer by default (Admin 0,
-/// User 1), so reordering the values changes what stored rows mean.
-/// </summary>
-public enum Role { Admin, User}
 
 /// <summary>
 /// La class User regroupe les champs Pseudo, Password et Role nécessaires pour créer un objet User représentant un utilisateur existant.

@@ -1,0 +1,58 @@
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using TrackerDeFavorisApi.Models;
+
+namespace TrackerDeFavorisApi.Tests;
+
+/// <summary>
+/// The real Program on a new Base.db: BaseContext opens "Base.db" in the working directory, so the
+/// fixture moves into a temporary one first.
+/// </summary>
+public class ApiFixture : IDisposable
+{
+    public WebApplicationFactory<Program> Factory { get; }
+
+    public ApiFixture()
+    {
+        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("api-tests").FullName);
+        Environment.SetEnvironmentVariable("JWTKey", "une-cle-de-test-assez-longue-pour-hmac-sha256");
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("004_TrackerDeFavorisApi/src"));
+        Factory.CreateClient();
+    }
+
+    public HttpClient Client(string? token = null)
+    {
+        HttpClient client = Factory.CreateClient();
+        client.DefaultRequestHeaders.Authorization = token == null ? null : new AuthenticationHeaderValue("Bearer", token);
+        return client;
+    }
+
+    public static BaseContext Database() => new(new DbContextOptions<BaseContext>());
+
+    /// <summary>Registers a new user and answers its id and token; an admin gets its role in the database.</summary>
+    public async Task<(int Id, string Token)> SignedIn(string pseudo, bool admin = false)
+    {
+        HttpClient client = Client();
+        UserDto user = (await (await client.PostAsJsonAsync("api/User/register", new UserInfo(pseudo, "motdepasse"))).Content.ReadFromJsonAsync<UserDto>())!;
+        if (admin)
+        {
+            using BaseContext db = Database();
+            await db.User.Where(u => u.Id == user.Id).ExecuteUpdateAsync(s => s.SetProperty(u => u.Role, Role.Admin));
+        }
+        HttpResponseMessage login = await client.PostAsJsonAsync("api/User/login", new UserInfo(pseudo, "motdepasse"));
+        return (user.Id, (await login.Content.ReadFromJsonAsync<SessionDto>())!.Token);
+    }
+
+    public void Dispose() => Factory.Dispose();
+}
+
+/// <summary>What the API's JSON holds of a user (its own classes have no constructor that System.Text.Json can use).</summary>
+public record UserDto(int Id, string Pseudo, Role Role);
+
+public record SessionDto(UserDto User, string Token);
+
+[CollectionDefinition("api")]
+public class ApiCollection : ICollectionFixture<ApiFixture> { }
