@@ -9,6 +9,8 @@ using FavTracker;
 
 public class OmdbService
 {
+	// L'adresse d'OMDb est un réglage (variable d'environnement OMDB_URL), OMDb lui-même par défaut.
+	private static string OmdbUrl => Environment.GetEnvironmentVariable("OMDB_URL") ?? "https://www.omdbapi.com/";
     public async Task<List<Film>> getOmdbByTitle(UserAndJwt user, string title)
     {
         if (!user.Valide())
@@ -29,7 +31,7 @@ public class OmdbService
 		var httpClient = new HttpClient(clientHandler);
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
 		// The title is escaped for the query string; a null title becomes an empty search.
-		var temp = await httpClient.GetFromJsonAsync<OmdbFilmList>($"https://www.omdbapi.com/?s={Uri.EscapeDataString(title ?? "")}&apikey={api}");
+		var temp = await httpClient.GetFromJsonAsync<OmdbFilmList>($"{OmdbUrl}?s={Uri.EscapeDataString(title ?? "")}&apikey={api}");
 		if (temp == null)
 		{
 			throw new OmdbMoviesDontExist();
@@ -88,7 +90,7 @@ public class OmdbService
 		HttpClientHandler clientHandler = new HttpClientHandler();
 		var httpClient = new HttpClient(clientHandler);
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
-		var temp = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"https://www.omdbapi.com/?i={imdbId}&apikey={api}");
+		var temp = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"{OmdbUrl}?i={imdbId}&apikey={api}");
 		f = new Film(temp,user.datas);
 		foreach (Illustration i in f.illustration)
 		{

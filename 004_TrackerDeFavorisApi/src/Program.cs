@@ -6,7 +6,8 @@ using TrackerDeFavorisApi.Services;
 
 var builder = WebApplication.CreateBuilder(args);
 
-builder.Services.AddControllers();
+// Les champs sont écrits aussi : la paire (film, message) de GetFilmDetails est un ValueTuple.
+builder.Services.AddControllers().AddJsonOptions(options => options.JsonSerializerOptions.IncludeFields = true);
 // BaseContext choisit lui-même SQLite (Base.db) dans son OnConfiguring.
 builder.Services.AddDbContext<BaseContext>();
 builder.Services.AddSingleton<JwtService>();

@@ -1,4 +1,7 @@
+using System.Diagnostics;
+using System.Net;
 using System.Net.Http.Headers;
+using System.Net.Sockets;
 using System.Net.Http.Json;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -8,17 +11,20 @@ using TrackerDeFavorisApi.Models;
 namespace TrackerDeFavorisApi.Tests;
 
 /// <summary>
-/// The real Program on a new Base.db: BaseContext opens "Base.db" in the working directory, so the
-/// fixture moves into a temporary one first.
+/// The real Program on a new Base.db, with the OMDb stand-in of stubs/omdb started on a free port:
+/// BaseContext opens "Base.db" in the working directory, so the fixture moves into a temporary one first.
 /// </summary>
 public class ApiFixture : IDisposable
 {
     public WebApplicationFactory<Program> Factory { get; }
+    private readonly Process omdb;
 
     public ApiFixture()
     {
+        omdb = StartOmdb();
         Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("api-tests").FullName);
         Environment.SetEnvironmentVariable("JWTKey", "une-cle-de-test-assez-longue-pour-hmac-sha256");
+        Environment.SetEnvironmentVariable("APIKey", "test");
         Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("004_TrackerDeFavorisApi/src"));
         Factory.CreateClient();
     }
@@ -46,7 +52,29 @@ public class ApiFixture : IDisposable
         return (user.Id, (await login.Content.ReadFromJsonAsync<SessionDto>())!.Token);
     }
 
-    public void Dispose() => Factory.Dispose();
+    /// <summary>Starts stubs/omdb/omdb.py on a free loopback port and points OmdbUrl at it.</summary>
+    public static Process StartOmdb()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "Backend.slnx")))
+        {
+            root = Path.GetDirectoryName(root)!;
+        }
+        TcpListener free = new(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        Process process = Process.Start(new ProcessStartInfo("python3", [Path.Combine(root, "stubs", "omdb", "omdb.py"), port.ToString()]) { RedirectStandardOutput = true })!;
+        process.StandardOutput.ReadLine();
+        Environment.SetEnvironmentVariable("OmdbUrl", $"http://127.0.0.1:{port}/");
+        return process;
+    }
+
+    public void Dispose()
+    {
+        Factory.Dispose();
+        omdb.Kill();
+    }
 }
 
 /// <summary>What the API's JSON holds of a user (its own classes have no constructor that System.Text.Json can use).</summary>

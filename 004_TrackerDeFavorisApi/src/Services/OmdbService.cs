@@ -12,6 +12,7 @@ namespace TrackerDeFavorisApi.Services;
 public class OmdbService
     {
         private readonly string apiKey;
+        private readonly string baseUrl;
         /// <summary>
         /// Le constructeur de OmdbService récupère la clé APIKey située dans les variables d’environnements et la stocke dans
         /// un attribut privé.
@@ -20,6 +21,8 @@ public class OmdbService
         {
             // apiKey stays null when the "APIKey" setting is missing.
             apiKey = configuration["APIKey"];
+            // L'adresse d'OMDb est un réglage (OmdbUrl), OMDb lui-même par défaut.
+            baseUrl = configuration["OmdbUrl"] ?? "https://www.omdbapi.com/";
         }
 
     /// <summary>
@@ -36,7 +39,7 @@ public class OmdbService
         {
         // The title is escaped so spaces or '&' cannot break the query. A null title becomes an
         // empty search. Only the first page of results is requested.
-        var response = await client.GetAsync($"https://www.omdbapi.com/?s={Uri.EscapeDataString(title ?? "")}&page=1&type=movie&apikey={apiKey}");
+        var response = await client.GetAsync($"{baseUrl}?s={Uri.EscapeDataString(title ?? "")}&page=1&type=movie&apikey={apiKey}");
         try
         {
         var res = await response.Content.ReadAsStringAsync();
@@ -79,7 +82,7 @@ public class OmdbService
         var client = new HttpClient();
         try
         {
-        var response = await client.GetAsync($"https://www.omdbapi.com/?i={id}&page=1&type=movie&apikey={apiKey}");
+        var response = await client.GetAsync($"{baseUrl}?i={id}&page=1&type=movie&apikey={apiKey}");
         var res = await response.Content.ReadAsStringAsync();
         try
         {
