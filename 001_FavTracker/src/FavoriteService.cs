@@ -67,9 +67,8 @@ public class FavoriteService
 		Film f = await context.films.SingleAsync(f => f.Id == filmId);
 		Favorite fav = new Favorite()
 		{
-			film = f,
-			User = user.datas,
-			filmId = filmId
+			UserId = user.datas.Id,
+			FilmId = f.Id
 		};
 		context.Add(fav);
 		await context.SaveChangesAsync();

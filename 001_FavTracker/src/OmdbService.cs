@@ -49,7 +49,7 @@ public class OmdbService
 			// twice.
 			foreach (Film f in films)
 			{
-				if (f.imdbID == m.imdbID)
+				if (f.ImdbId == m.imdbID)
 				{
 					skip = true;
 				}
@@ -78,7 +78,7 @@ public class OmdbService
 	{
 		FavTrackerContext context = new FavTrackerContext();
 		// A film already stored with this imdbID stops the import before any OMDb request is made.
-		Film f = await context.films.SingleOrDefaultAsync(f => f.imdbID == imdbId);
+		Film f = await context.films.SingleOrDefaultAsync(f => f.ImdbId == imdbId);
 		if (f != null)
 		{
 			throw new FilmAlreadyExist();

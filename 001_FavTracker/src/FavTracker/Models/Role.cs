@@ -2,7 +2,12 @@ namespace FavTracker.Models
 {
     public enum Role
     {
+        /// <summary>
+        /// User is 0, the default, so an unset Role reads as User.
+        /// </summary>
         User,
-        Admin
+        Admin,
+        Simple,
+        Premium
     }
 }

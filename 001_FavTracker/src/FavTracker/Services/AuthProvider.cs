@@ -53,8 +53,7 @@ namespace FavTracker.Services
 
         public async Task<bool> IsConnected()
         {
-            string? str = await localStorage.GetItemAsStringAsync("session");
-            return str != null;
+            return await GetUserAndJwt() != null;
         }
 
         public async Task<UserAndJwt?> GetUserAndJwt()
@@ -68,7 +67,9 @@ namespace FavTracker.Services
                     return uj;
                 }
             }
-            return null;
+            // Sans session ici, l'utilisateur connecté par le cookie (formulaire /form).
+            UserAndJwt cookie = Manage.ActualUser();
+            return cookie.Valide() ? cookie : null;
         }
     }
 }
