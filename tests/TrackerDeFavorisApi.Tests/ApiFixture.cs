@@ -4,6 +4,7 @@ using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Net.Http.Json;
 using Microsoft.AspNetCore.TestHost;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using TrackerDeFavorisApi.Models;
@@ -25,9 +26,13 @@ public class ApiFixture : IDisposable
         Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("api-tests").FullName);
         Environment.SetEnvironmentVariable("JWTKey", "une-cle-de-test-assez-longue-pour-hmac-sha256");
         Environment.SetEnvironmentVariable("APIKey", "test");
-        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("004_TrackerDeFavorisApi/src"));
-        Factory.CreateClient();
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("004_TrackerDeFavorisApi/src").UseUrls("http://127.0.0.1:0"));
+        // On Kestrel, so that FavTracker's own HttpClient can reach it too.
+        Factory.UseKestrel();
+        Address = Factory.CreateClient().BaseAddress!;
     }
+
+    public Uri Address { get; }
 
     public HttpClient Client(string? token = null)
     {
@@ -70,7 +75,7 @@ public class ApiFixture : IDisposable
         return process;
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Factory.Dispose();
         omdb.Kill();
