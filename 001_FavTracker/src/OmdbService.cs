@@ -18,7 +18,7 @@ public class OmdbService
 			throw new UtilisateurNonValide();
 		}
 		List<Film> films = new List<Film>();
-		FavTrackerContext context = new FavTrackerContext();
+		await using FavTrackerContext context = new FavTrackerContext();
 		// Films already in the catalogue for this title come first, so OMDb results with the same
 		// imdbID are skipped below.
 		List<Film> PreviousFilmLisdt = await context.getFilms(title);
@@ -28,7 +28,7 @@ public class OmdbService
 			films.Add(await FilmService.getFilm(p.Id));
 		}
 		HttpClientHandler clientHandler = new HttpClientHandler();
-		var httpClient = new HttpClient(clientHandler);
+		using var httpClient = new HttpClient(clientHandler);
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
 		// The title is escaped for the query string; a null title becomes an empty search.
 		var temp = await httpClient.GetFromJsonAsync<OmdbFilmList>($"{OmdbUrl}?s={Uri.EscapeDataString(title ?? "")}&apikey={api}");
@@ -59,15 +59,22 @@ public class OmdbService
 				films.Add(new Film(m,user.datas));
 			}
 		}
+		// Only the films from OMDb, still without an Id, are added; the catalogue's are stored already.
 		foreach(Film m in films)
 		{
-			context.Add(m);
+			if (m.Id == 0)
+			{
+				context.Add(m);
+			}
 		}
 		foreach(Film f in films)
 		{
-			// Illustrations of each listed film are deleted straight away by ExecuteDeleteAsync,
-			// before SaveChangesAsync stores the added films.
-			await context.illustrations.Where(i => i.FilmId == f.Id).ExecuteDeleteAsync();
+			// Illustrations are cleared by ExecuteDeleteAsync only for the films being added, before
+			// SaveChangesAsync stores them; the catalogue's films keep theirs.
+			if (f.Id == 0)
+			{
+				await context.illustrations.Where(i => i.FilmId == f.Id).ExecuteDeleteAsync();
+			}
 		}
 		await context.SaveChangesAsync();
 		await context.DisposeAsync();
@@ -76,7 +83,7 @@ public class OmdbService
 	}
 	public async Task importOmdbByimdbId(UserAndJwt user, string imdbId)
 	{
-		FavTrackerContext context = new FavTrackerContext();
+		await using FavTrackerContext context = new FavTrackerContext();
 		// A film already stored with this imdbID stops the import before any OMDb request is made.
 		Film f = await context.films.SingleOrDefaultAsync(f => f.ImdbId == imdbId);
 		if (f != null)
@@ -88,7 +95,7 @@ public class OmdbService
 			throw new UtilisateurNonValide();
 		}
 		HttpClientHandler clientHandler = new HttpClientHandler();
-		var httpClient = new HttpClient(clientHandler);
+		using var httpClient = new HttpClient(clientHandler);
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
 		var temp = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"{OmdbUrl}?i={imdbId}&apikey={api}");
 		f = new Film(temp,user.datas);

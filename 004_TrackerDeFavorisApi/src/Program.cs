@@ -1,5 +1,6 @@
 using System.Text;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.IdentityModel.Tokens;
 using TrackerDeFavorisApi.Models;
 using TrackerDeFavorisApi.Services;
@@ -30,6 +31,8 @@ var app = builder.Build();
 using (var scope = app.Services.CreateScope())
 {
     scope.ServiceProvider.GetRequiredService<BaseContext>().Database.EnsureCreated();
+    // La table des illustrations que FavTracker lit et vide (FavTrackerContext.illustrations) dans cette même base.
+    scope.ServiceProvider.GetRequiredService<BaseContext>().Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS illustrations (FilmId INTEGER NOT NULL, url TEXT)");
 }
 
 app.UseAuthentication();

@@ -7,6 +7,7 @@ using FavTracker.Models;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 
@@ -52,6 +53,25 @@ public class DatabaseTests(SiteFixture site)
         await Assert.ThrowsAsync<FavoriteDoesntExist>(() => new FavoriteService().removeFavorite(user, 999999));
         await Assert.ThrowsAsync<UtilisateurNonValide>(() => new FavoriteService().getFavorites(new UserAndJwt(user.User!)));
         Assert.False(new UserAndJwt(user.User!).Valide());
+    }
+
+    [Fact]
+    public async Task Omdb_title_search_stores_each_film_once_and_leaves_the_stored_films_and_their_illustrations()
+    {
+        UserAndJwt user = await site.User("ida");
+        await new OmdbService().getOmdbByTitle(user, "voyage");
+        using (FavTrackerContext db = new())
+        {
+            int lune = db.films.Single(f => f.ImdbId == "tt0000417").Id;
+            db.Database.ExecuteSql($"INSERT INTO illustrations (FilmId, url) VALUES ({lune}, 'affiche.jpg')");
+        }
+
+        List<Film> again = await new OmdbService().getOmdbByTitle(user, "voyage");
+
+        using FavTrackerContext check = new();
+        Assert.Equal(["Le Voyage dans la Lune", "Le Voyage imaginaire"], again.Select(f => f.Title).Order());
+        Assert.Equal(1, check.films.Count(f => f.ImdbId == "tt0017533"));
+        Assert.Single(check.illustrations.Where(i => i.url == "affiche.jpg"));
     }
 
     [Fact]

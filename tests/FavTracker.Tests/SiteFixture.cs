@@ -14,7 +14,7 @@ namespace FavTracker.Tests;
 
 /// <summary>
 /// The API on Kestrel with its new Base.db (ApiFixture), and FavTracker pointed at both by its settings
-/// (ApiUrl, DB_PATH): its real Program, and bUnit contexts holding the services as Program registers them.
+/// (ApiUrl, DB_PATH, OMDB_URL): its real Program, and bUnit contexts holding the services as Program registers them.
 /// </summary>
 public class SiteFixture : ApiFixture
 {
@@ -25,6 +25,8 @@ public class SiteFixture : ApiFixture
         BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(15);
         Environment.SetEnvironmentVariable("DB_PATH", Path.GetFullPath("Base.db"));
         Environment.SetEnvironmentVariable("ApiUrl", new Uri(Address, "api/").ToString());
+        Environment.SetEnvironmentVariable("OMDB_URL", Environment.GetEnvironmentVariable("OmdbUrl"));
+        Environment.SetEnvironmentVariable("OMDB_KEY", "test");
         Site = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("001_FavTracker/src/FavTracker"));
     }
 

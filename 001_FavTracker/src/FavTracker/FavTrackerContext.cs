@@ -44,7 +44,8 @@ namespace FavTracker
         public async Task<Favorite?> getRow(User user, int filmId)
             => await Set<Favorite>().FirstOrDefaultAsync(f => f.UserId == user.Id && f.FilmId == filmId);
 
-        public async Task<List<Film>> getFilms(string title) => await films.Where(f => f.Title.Contains(title)).ToListAsync();
+        // Comme la recherche d'OMDb, la casse n'y compte pas.
+        public async Task<List<Film>> getFilms(string title) => await films.Where(f => f.Title.ToLower().Contains(title.ToLower())).ToListAsync();
 
         public async Task<List<Film>> getFilms() => await films.ToListAsync();
 

@@ -26,14 +26,14 @@ namespace FavTracker.Models
         /// </summary>
         public int? Year { get; set; }
 
-        public string Plot { get; set; }
+        public string? Plot { get; set; }
 
-        public string Released { get; set; }
+        public string? Released { get; set; }
 
         /// <summary>
         /// Rating is kept as text, exactly as received, and is not parsed.
         /// </summary>
-        public string Rating { get; set; }
+        public string? Rating { get; set; }
 
         // Détails d'OMDb que la base partagée avec l'API n'enregistre pas.
         public string? Director { get; set; }
