@@ -77,7 +77,7 @@ public class FavoriteService
     }
     public async Task<Favorite> removeFavorite(UserAndJwt user, int filmid) 
 	{
-        FavTrackerContext context = new FavTrackerContext();
+        await using FavTrackerContext context = new FavTrackerContext();
         if (!user.Valide())
 		{
 			throw new UtilisateurNonValide();

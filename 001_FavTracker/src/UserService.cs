@@ -16,7 +16,7 @@ public class UserService
 		// InsufficientPermissions.
 		if (user.datas.Role is Role.Admin)
 		{
-			FavTrackerContext context = new FavTrackerContext();
+			await using FavTrackerContext context = new FavTrackerContext();
 			User? rep = await context.users.Where(u => u.Id == id).FirstOrDefaultAsync();
 			if (rep == null)
 			{
@@ -48,7 +48,7 @@ public class UserService
 	}
 	public async Task<UserAndJwt> UserLogin(UserInfo ui)
 	{
-		FavTrackerContext context = new FavTrackerContext();
+		await using FavTrackerContext context = new FavTrackerContext();
 		// SingleOrDefault throws if more than one user shares this pseudo, and yields null when
 		// none does.
 		User? user = (await context.GetByPseudo(ui.Pseudo)).SingleOrDefault();
@@ -107,7 +107,7 @@ public class UserService
 			{
 				throw new WrongUserRole();
 			}
-			FavTrackerContext context = new FavTrackerContext();
+			await using FavTrackerContext context = new FavTrackerContext();
 			// ExecuteUpdateAsync writes straight to the database and returns the affected row
 			// count; 0 means no user has this id.
 			int rep = await context.users.Where(u => u.Id == userId).ExecuteUpdateAsync(s => s.SetProperty(u => u.Role, role));
@@ -123,7 +123,7 @@ public class UserService
 	}
 	public async Task UserDelete(UserAndJwt admin, User user)
 	{
-		FavTrackerContext context = new FavTrackerContext();
+		await using FavTrackerContext context = new FavTrackerContext();
 		User? u = await context.users.Where(u => u.Id == user.Id).SingleOrDefaultAsync();
 		if (u == null)
 		{
@@ -152,7 +152,7 @@ public class UserService
 		{
 			return null;
 		}
-		FavTrackerContext context = new FavTrackerContext();
+		await using FavTrackerContext context = new FavTrackerContext();
 		var tmp = await context.GetByPseudo(name);
 		// When several users share the name, the first one returned is used.
 		if (tmp.Any())
