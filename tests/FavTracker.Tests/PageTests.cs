@@ -71,6 +71,8 @@ public class PageTests(SiteFixture site)
     {
         using BunitContext ctx = site.Context(await site.User("victor"));
         IRenderedComponent<Films> page = ctx.Render<Films>();
+        // The stored films first, so that they can't come in after the search's.
+        page.WaitForState(() => page.RenderCount > 1);
         page.Find("input:not([type=hidden])").Change("voyage");
         await page.Find("form").SubmitAsync();
 
