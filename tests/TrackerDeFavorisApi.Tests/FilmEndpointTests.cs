@@ -1,7 +1,9 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
 using TrackerDeFavorisApi.Models;
+using TrackerDeFavorisApi.Services;
 
 namespace TrackerDeFavorisApi.Tests;
 
@@ -43,6 +45,17 @@ public class FilmEndpointTests(ApiFixture api)
 
         Assert.Equal("Film maison", Assert.Single(found).Title);
         Assert.Contains(await client.GetFromJsonAsync<FilmDto[]>("api/GetFilms"), f => f.Title == "Film maison");
+    }
+
+    [Fact]
+    public async Task Omdb_lookup_by_id_answers_null_for_an_unknown_id_and_no_year_for_a_range()
+    {
+        OmdbService omdb = api.Factory.Services.GetRequiredService<OmdbService>();
+
+        Film? series = await omdb.GetByImbdId("tt0061287");
+
+        Assert.Null(await omdb.GetByImbdId("tt0000000"));
+        Assert.Equal(("Le Prisonnier", null), (series?.Title, series?.Year));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class OmdbService
     /// <exception cref="HttpRequestException">Erreur de type si la requête à OMDB a échoué.</exception>
     public async Task<List<Film>> SearchByTitle(string title)
     {
-        var client = new HttpClient();
+        using var client = new HttpClient();
         try
         {
         // The title is escaped so spaces or '&' cannot break the query. A null title becomes an
@@ -79,7 +79,7 @@ public class OmdbService
     /// <exception cref="HttpRequestException">Erreur de type si la requête à OMDB a échoué.</exception>
     public async Task<Film> GetByImbdId(string id)
     {
-        var client = new HttpClient();
+        using var client = new HttpClient();
         try
         {
         var response = await client.GetAsync($"{baseUrl}?i={id}&page=1&type=movie&apikey={apiKey}");
@@ -87,7 +87,8 @@ public class OmdbService
         try
         {
         OmdbFilmDetail omdbResult = JsonSerializer.Deserialize<OmdbFilmDetail>(res);
-        if (omdbResult == null)
+        // Une réponse d'erreur d'OMDb (identifiant inconnu) n'a pas d'imdbID : elle est invalide aussi.
+        if (omdbResult == null || omdbResult.ImdbId == null)
         {
             throw new InvalidOperationException("La réponse de l'API OMDB est nulle ou invalide!!!!!!");
         }
@@ -95,13 +96,13 @@ public class OmdbService
         // stored instead.
         if (omdbResult.Notes == null || !omdbResult.Notes.Any(u => u.Source == "Rotten Tomatoes"))
         {
-            // Convert.ToInt32 turns a null Year into 0. Year text that is not a plain integer
-            // throws FormatException, which these catches do not handle.
-            var filmSansRote = new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, Convert.ToInt32(omdbResult.Year), omdbResult.Plot, omdbResult.Released, "inconnu");
+            // Year text that is not a plain integer (a range such as "1967–1968", "N/A" or none)
+            // leaves Year null.
+            var filmSansRote = new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, int.TryParse(omdbResult.Year, out int year) ? year : null, omdbResult.Plot, omdbResult.Released, "inconnu");
             return filmSansRote;
         }
         // If several Rotten Tomatoes entries exist, the first one is used.
-        var filmAvecRote = new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, Convert.ToInt32(omdbResult.Year), omdbResult.Plot, omdbResult.Released, omdbResult.Notes.Where(u => u.Source == "Rotten Tomatoes").ToList()[0].Value);
+        var filmAvecRote = new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, int.TryParse(omdbResult.Year, out int yearAvecRote) ? yearAvecRote : null, omdbResult.Plot, omdbResult.Released, omdbResult.Notes.Where(u => u.Source == "Rotten Tomatoes").ToList()[0].Value);
         return filmAvecRote;
         }
         catch (InvalidOperationException)
