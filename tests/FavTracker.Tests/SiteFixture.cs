@@ -27,7 +27,7 @@ public class SiteFixture : ApiFixture
         Environment.SetEnvironmentVariable("ApiUrl", new Uri(Address, "api/").ToString());
         Environment.SetEnvironmentVariable("OMDB_URL", Environment.GetEnvironmentVariable("OmdbUrl"));
         Environment.SetEnvironmentVariable("OMDB_KEY", "test");
-        Site = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("001_FavTracker/src/FavTracker"));
+        Site = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("FavTracker"));
     }
 
     /// <summary>A user registered and signed in through the API, as the site keeps it.</summary>

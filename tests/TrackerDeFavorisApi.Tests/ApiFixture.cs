@@ -26,7 +26,7 @@ public class ApiFixture : IDisposable
         Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("api-tests").FullName);
         Environment.SetEnvironmentVariable("JWTKey", "une-cle-de-test-assez-longue-pour-hmac-sha256");
         Environment.SetEnvironmentVariable("APIKey", "test");
-        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("004_TrackerDeFavorisApi/src").UseUrls("http://127.0.0.1:0"));
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseSolutionRelativeContentRoot("TrackerDeFavorisApi").UseUrls("http://127.0.0.1:0"));
         // On Kestrel, so that FavTracker's own HttpClient can reach it too.
         Factory.UseKestrel();
         Address = Factory.CreateClient().BaseAddress!;

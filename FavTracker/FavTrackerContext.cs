@@ -15,7 +15,7 @@ namespace FavTracker
 
         protected override void OnConfiguring(DbContextOptionsBuilder options)
         {
-            string path = Environment.GetEnvironmentVariable("DB_PATH") ?? "../../../004_TrackerDeFavorisApi/src/Base.db";
+            string path = Environment.GetEnvironmentVariable("DB_PATH") ?? "../TrackerDeFavorisApi/Base.db";
             options.UseSqlite($"Data Source={path}");
         }
 
