@@ -13,7 +13,7 @@ builder.Services.AddControllers().AddJsonOptions(options => options.JsonSerializ
 builder.Services.AddDbContext<BaseContext>();
 builder.Services.AddSingleton<JwtService>();
 builder.Services.AddSingleton<OmdbService>();
-// Accepte les jetons écrits par JwtService.toto : même émetteur, même audience, même clé JWTKey.
+// Accepte les jetons écrits par JwtService.GenerateToken : même émetteur, même audience, même clé JWTKey.
 builder.Services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(options =>
 {
     options.TokenValidationParameters = new TokenValidationParameters

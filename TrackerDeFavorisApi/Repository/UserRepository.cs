@@ -56,7 +56,7 @@ public class UserRepository
             return new UnauthorizedObjectResult("Pseudo ou mot de passe incorrect.");
         }
         // La clé JWT est la variable d'environnement JWTKey, comme pour JwtService.
-        return new UserAndJwt(user, JwtService.toto(user.Id, user.Pseudo, user.Role, Environment.GetEnvironmentVariable("JWTKey")));
+        return new UserAndJwt(user, JwtService.GenerateToken(user.Id, user.Pseudo, user.Role, Environment.GetEnvironmentVariable("JWTKey")));
     }
 
     public async Task<ActionResult<User>> UpdateUser(int id, UserUpdate userUpdate)

@@ -18,7 +18,7 @@ public class JwtService
     /// </summary>
     public JwtService(IConfiguration configuration)
     {
-        // JwtKey is null when the "JWTKey" setting is absent, and toto would then throw when it
+        // JwtKey is null when the "JWTKey" setting is absent, and GenerateToken would then throw when it
         // encodes the key.
         JwtKey = configuration["JWTKey"];
     }
@@ -30,7 +30,7 @@ public class JwtService
 /// <param name="nom">Pseudo de l'utilisateur.</param>
 /// <param name="role">Rôle de l'utilisateur.</param>
 /// <param name="JwtKey">Clé de l'environnement.</param>
-    public static string toto(int id, string nom, Role role, string JwtKey)
+    public static string GenerateToken(int id, string nom, Role role, string JwtKey)
     {
         // "Id" is a custom claim name, so readers must look it up by that exact string. The role
         // claim holds the enum name, "Admin" or "User".
