@@ -26,7 +26,7 @@ public class FilmController(BaseContext context, OmdbService omdb) : ControllerB
     {
         foreach (Film found in await omdb.SearchByTitle(title) ?? [])
         {
-            if (!await context.Film.AnyAsync(f => f.ImdbId == found.ImdbId) && await omdb.GetByImbdId(found.ImdbId) is Film detail)
+            if (!await context.Film.AnyAsync(f => f.ImdbId == found.ImdbId) && await omdb.GetByImdbId(found.ImdbId) is Film detail)
             {
                 context.Film.Add(detail);
                 await context.SaveChangesAsync();

@@ -50,7 +50,7 @@ public class OmdbService
         {
             throw new InvalidOperationException("La réponse de l'API OMDB est nulle ou invalide!!!!!!");
         }
-        // Year, plot, release date and rating stay null in search results. Only GetByImbdId fills
+        // Year, plot, release date and rating stay null in search results. Only GetByImdbId fills
         // them.
         var films = omdbResult.OmdbFilms.Select(film => new Film(film.Title, film.ImdbId, film.Poster, null, null, null, null)).ToList();
         return films;
@@ -77,7 +77,7 @@ public class OmdbService
     /// <returns>Un objet film contenant ImDB ID, Title, Release Date, Rating et Poster, un objet null sinon.</returns>
     /// <exception cref="InvalidOperationException">Erreur de type si la réponse de l'API est nulle.</exception>
     /// <exception cref="HttpRequestException">Erreur de type si la requête à OMDB a échoué.</exception>
-    public async Task<Film> GetByImbdId(string id)
+    public async Task<Film> GetByImdbId(string id)
     {
         using var client = new HttpClient();
         try

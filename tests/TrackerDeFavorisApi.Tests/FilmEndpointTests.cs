@@ -52,9 +52,9 @@ public class FilmEndpointTests(ApiFixture api)
     {
         OmdbService omdb = api.Factory.Services.GetRequiredService<OmdbService>();
 
-        Film? series = await omdb.GetByImbdId("tt0061287");
+        Film? series = await omdb.GetByImdbId("tt0061287");
 
-        Assert.Null(await omdb.GetByImbdId("tt0000000"));
+        Assert.Null(await omdb.GetByImdbId("tt0000000"));
         Assert.Equal(("Le Prisonnier", null), (series?.Title, series?.Year));
     }
 

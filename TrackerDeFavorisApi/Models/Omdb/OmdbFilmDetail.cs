@@ -14,7 +14,7 @@ public class OmdbFilmDetail {
     public string ImdbId { get; set; }
 
     /// <summary>
-    /// Year is kept as text here. GetByImbdId converts it to an int.
+    /// Year is kept as text here. GetByImdbId converts it to an int.
     /// </summary>
     [JsonPropertyName("Year")]
     public string Year { get; set; }
