@@ -18,7 +18,7 @@ public class FavoriteService
 			throw new UtilisateurNonValide();
 		}
 		FavTrackerContext context = new FavTrackerContext();
-		List<Favorite> ret = await context.getUserFavorites(user.datas);
+		List<Favorite> ret = await context.getUserFavorites(user.User);
 		await context.DisposeAsync();
 		return ret;
 
@@ -47,7 +47,7 @@ public class FavoriteService
 			throw new UtilisateurNonValide();
 		}
 		FavTrackerContext context = new FavTrackerContext();
-        bool ret = await context.isFavorite(user.datas, filmid);
+        bool ret = await context.isFavorite(user.User, filmid);
         await context.DisposeAsync();
         return ret;
     }
@@ -57,7 +57,7 @@ public class FavoriteService
 		{
 			throw new UtilisateurNonValide();
 		}
-		if (user.datas == null)
+		if (user.User == null)
 		{
 			throw new UserNotFilled();
 		}
@@ -67,7 +67,7 @@ public class FavoriteService
 		Film f = await context.films.SingleAsync(f => f.Id == filmId);
 		Favorite fav = new Favorite()
 		{
-			UserId = user.datas.Id,
+			UserId = user.User.Id,
 			FilmId = f.Id
 		};
 		context.Add(fav);
@@ -84,7 +84,7 @@ public class FavoriteService
 		}
 		// getRow yields null when this user has no favourite for the film, which is reported as
 		// FavoriteDoesntExist.
-		Favorite? fav = await context.getRow(user.datas,filmid);
+		Favorite? fav = await context.getRow(user.User,filmid);
 		if (fav == null)
 		{
 			throw new FavoriteDoesntExist();

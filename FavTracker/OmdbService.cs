@@ -56,7 +56,7 @@ public class OmdbService
 			}
 			if (!skip)
 			{
-				films.Add(new Film(m,user.datas));
+				films.Add(new Film(m,user.User));
 			}
 		}
 		// Only the films from OMDb, still without an Id, are added; the catalogue's are stored already.
@@ -98,7 +98,7 @@ public class OmdbService
 		using var httpClient = new HttpClient(clientHandler);
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
 		var temp = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"{OmdbUrl}?i={imdbId}&apikey={api}");
-		f = new Film(temp,user.datas);
+		f = new Film(temp,user.User);
 		foreach (Illustration i in f.illustration)
 		{
 			Console.WriteLine(i.url+"ààà");

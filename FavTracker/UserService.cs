@@ -14,7 +14,7 @@ public class UserService
 		}
 		// Only administrators may read another user's record; everyone else gets
 		// InsufficientPermissions.
-		if (user.datas.Role is Role.Admin)
+		if (user.User.Role is Role.Admin)
 		{
 			await using FavTrackerContext context = new FavTrackerContext();
 			User? rep = await context.users.Where(u => u.Id == id).FirstOrDefaultAsync();
@@ -25,7 +25,7 @@ public class UserService
 			await context.DisposeAsync();
 			return rep;
 		}
-		throw new InsufficientPermissions(user.datas.Pseudo, "getUser to an other user");
+		throw new InsufficientPermissions(user.User.Pseudo, "getUser to an other user");
 	}
 	public async Task<List<User>> UserList(UserAndJwt user)
 	{
@@ -33,18 +33,18 @@ public class UserService
 		{
 			throw new UtilisateurNonValide();
 		}
-		if(user.datas == null)
+		if(user.User == null)
 		{
 			throw new UtilisateurNonValide();
 		}
-		if (user.datas.Role is Role.Admin)
+		if (user.User.Role is Role.Admin)
 		{
 			FavTrackerContext context = new FavTrackerContext();
 			List<User> rep = await context.GetUserList();
 			await context.DisposeAsync();
 			return rep;
 		}
-		throw new InsufficientPermissions(user.datas.Pseudo, "getUserList");
+		throw new InsufficientPermissions(user.User.Pseudo, "getUserList");
 	}
 	public async Task<UserAndJwt> UserLogin(UserInfo ui)
 	{
@@ -96,11 +96,11 @@ public class UserService
 		{
 			throw new UtilisateurNonValide();
 		}
-		if(user.datas == null)
+		if(user.User == null)
 		{
 			throw new UtilisateurNonValide();
 		}
-		if (user.datas.Role is Role.Admin)
+		if (user.User.Role is Role.Admin)
 		{
 			// Rejects integer values cast to Role that are not a declared member.
 			if (!Enum.IsDefined(role))
@@ -119,7 +119,7 @@ public class UserService
 			// Re-reads the user through getUser so the returned record shows the stored role.
 			return await getUser(user,userId);
 		}
-		throw new InsufficientPermissions(user.datas.Pseudo, "getUser to an other user");
+		throw new InsufficientPermissions(user.User.Pseudo, "getUser to an other user");
 	}
 	public async Task UserDelete(UserAndJwt admin, User user)
 	{
@@ -133,12 +133,12 @@ public class UserService
 		{
 			throw new UtilisateurNonValide();
 		}
-		if (admin.datas.Role is not Role.Admin)
+		if (admin.User.Role is not Role.Admin)
 		{
-			throw new InsufficientPermissions(admin.datas.Pseudo, "removeUser");
+			throw new InsufficientPermissions(admin.User.Pseudo, "removeUser");
 		}
 		// An administrator cannot delete their own account.
-		if (admin.datas.Id == user.Id)
+		if (admin.User.Id == user.Id)
 		{
 			throw new FiredHimSelf();
 		}

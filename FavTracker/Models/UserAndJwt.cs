@@ -1,5 +1,3 @@
-using System.Text.Json.Serialization;
-
 namespace FavTracker.Models
 {
     /// <summary>
@@ -29,12 +27,6 @@ namespace FavTracker.Models
         public User? User { get; set; }
 
         public string? Token { get; set; }
-
-        /// <summary>
-        /// L'utilisateur tenu : la même valeur que User.
-        /// </summary>
-        [JsonIgnore]
-        public User? datas => User;
 
         /// <summary>
         /// Valide quand il porte un jeton ; l'utilisateur, lui, est vérifié à part (UserNotFilled).
