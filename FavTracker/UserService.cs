@@ -56,9 +56,9 @@ public class UserService
 		{
 			throw new UserDontExist();
 		}
-		// testup receives the given password; the login result is built only after this call
+		// CheckPassword receives the given password; the login result is built only after this call
 		// returns.
-		user.testup(ui.Password);
+		user.CheckPassword(ui.Password);
 		UserAndJwt uj = new UserAndJwt(user);
 		return uj;
 	}

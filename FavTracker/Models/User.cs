@@ -25,7 +25,7 @@ namespace FavTracker.Models
         /// <summary>
         /// Lève WrongOrNotGivenPassword quand le mot de passe donné n'est pas le sien.
         /// </summary>
-        public void testup(string? password)
+        public void CheckPassword(string? password)
         {
             if (password != Password)
             {
