@@ -21,28 +21,27 @@ public class OmdbService
 		await using FavTrackerContext context = new FavTrackerContext();
 		// Films already in the catalogue for this title come first, so OMDb results with the same
 		// imdbID are skipped below.
-		List<Film> PreviousFilmLisdt = await context.getFilms(title);
-		FilmService FilmService = new FilmService();
-		foreach(Film p in PreviousFilmLisdt)
+		List<Film> previousFilms = await context.getFilms(title);
+		FilmService filmService = new FilmService();
+		foreach(Film p in previousFilms)
 		{
-			films.Add(await FilmService.getFilm(p.Id));
+			films.Add(await filmService.getFilm(p.Id));
 		}
-		HttpClientHandler clientHandler = new HttpClientHandler();
-		using var httpClient = new HttpClient(clientHandler);
+		using var httpClient = new HttpClient(new HttpClientHandler());
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
 		// The title is escaped for the query string; a null title becomes an empty search.
-		var temp = await httpClient.GetFromJsonAsync<OmdbFilmList>($"{OmdbUrl}?s={Uri.EscapeDataString(title ?? "")}&apikey={api}");
-		if (temp == null)
+		var omdbList = await httpClient.GetFromJsonAsync<OmdbFilmList>($"{OmdbUrl}?s={Uri.EscapeDataString(title ?? "")}&apikey={api}");
+		if (omdbList == null)
 		{
 			throw new OmdbMoviesDontExist();
 		}
 		// An OMDb reply with no Search list, such as when nothing matches, is treated the same as
 		// no reply.
-		if (temp.Search == null)
+		if (omdbList.Search == null)
 		{
 			throw new OmdbMoviesDontExist();
 		}
-		foreach (OmdbFilmResult m in temp.Search)
+		foreach (OmdbFilmResult m in omdbList.Search)
 		{
 			bool skip = false;
 			// Matching is on imdbID only, so an OMDb entry already in the list is never added
@@ -94,11 +93,10 @@ public class OmdbService
 		{
 			throw new UtilisateurNonValide();
 		}
-		HttpClientHandler clientHandler = new HttpClientHandler();
-		using var httpClient = new HttpClient(clientHandler);
+		using var httpClient = new HttpClient(new HttpClientHandler());
 		string api = Environment.GetEnvironmentVariable("OMDB_KEY");
-		var temp = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"{OmdbUrl}?i={imdbId}&apikey={api}");
-		f = new Film(temp,user.User);
+		var omdbFilm = await httpClient.GetFromJsonAsync<OmdbFilmResult>($"{OmdbUrl}?i={imdbId}&apikey={api}");
+		f = new Film(omdbFilm,user.User);
 		foreach (Illustration i in f.illustration)
 		{
 			Console.WriteLine(i.url+"ààà");

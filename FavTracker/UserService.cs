@@ -153,11 +153,11 @@ public class UserService
 			return null;
 		}
 		await using FavTrackerContext context = new FavTrackerContext();
-		var tmp = await context.GetByPseudo(name);
+		var users = await context.GetByPseudo(name);
 		// When several users share the name, the first one returned is used.
-		if (tmp.Any())
+		if (users.Any())
 		{
-			return tmp.First().Id;
+			return users.First().Id;
 		}
 		return null;
 	}
