@@ -59,8 +59,7 @@ public class UserService
 		// CheckPassword receives the given password; the login result is built only after this call
 		// returns.
 		user.CheckPassword(ui.Password);
-		UserAndJwt uj = new UserAndJwt(user);
-		return uj;
+		return new UserAndJwt(user);
 	}
 	public async Task<User> UserRegister(UserInfo ui)
 	{

@@ -27,7 +27,6 @@ public class Favorite
 
     public override string ToString()
     {
-        string stringFinal = $"Id : {Id}, User : {UserId}, Film : {FilmId}";
-        return stringFinal;
+        return $"Id : {Id}, User : {UserId}, Film : {FilmId}";
     }
 }

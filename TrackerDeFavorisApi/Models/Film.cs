@@ -39,7 +39,6 @@ public class Film
 
     public override string ToString()
     {
-        string stringFinal = $@"Id : {Id}, Titre du film : {Title}, Year : {Year}, Poster : {Poster}, Sites : {ImdbId}, rating: {Rating} ";
-        return stringFinal;
+        return $@"Id : {Id}, Titre du film : {Title}, Year : {Year}, Poster : {Poster}, Sites : {ImdbId}, rating: {Rating} ";
     }
 }

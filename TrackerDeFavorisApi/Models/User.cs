@@ -26,8 +26,7 @@ public class User
 
     public override string ToString()
     {
-        string stringFinal = $"Id : {Id}, Pseudo : {Pseudo}, Role : {Role}";
-        return stringFinal;
+        return $"Id : {Id}, Pseudo : {Pseudo}, Role : {Role}";
     }
 }
 
@@ -100,7 +99,6 @@ public class UserWoPassword
 
     public override string ToString()
     {
-        string stringFinal = $"Id : {Id}, Pseudo : {Pseudo}, Role : {Role}";
-        return stringFinal;
+        return $"Id : {Id}, Pseudo : {Pseudo}, Role : {Role}";
     }
 }

@@ -53,8 +53,6 @@ public class JwtService
             expires: DateTime.Now.AddMinutes(3000),
             signingCredentials: creds
         );
-        var tokenHandler = new JwtSecurityTokenHandler();
-        var tokenString = tokenHandler.WriteToken(token);
-        return tokenString;
+        return new JwtSecurityTokenHandler().WriteToken(token);
     }
 }

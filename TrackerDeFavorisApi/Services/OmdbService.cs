@@ -52,8 +52,7 @@ public class OmdbService
         }
         // Year, plot, release date and rating stay null in search results. Only GetByImdbId fills
         // them.
-        var films = omdbResult.OmdbFilms.Select(film => new Film(film.Title, film.ImdbId, film.Poster, null, null, null, null)).ToList();
-        return films;
+        return omdbResult.OmdbFilms.Select(film => new Film(film.Title, film.ImdbId, film.Poster, null, null, null, null)).ToList();
         }
         catch (InvalidOperationException)
         {
@@ -98,12 +97,10 @@ public class OmdbService
         {
             // Year text that is not a plain integer (a range such as "1967–1968", "N/A" or none)
             // leaves Year null.
-            var filmSansRote = new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, int.TryParse(omdbResult.Year, out int year) ? year : null, omdbResult.Plot, omdbResult.Released, "inconnu");
-            return filmSansRote;
+            return new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, int.TryParse(omdbResult.Year, out int year) ? year : null, omdbResult.Plot, omdbResult.Released, "inconnu");
         }
         // If several Rotten Tomatoes entries exist, the first one is used.
-        var filmAvecRote = new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, int.TryParse(omdbResult.Year, out int yearAvecRote) ? yearAvecRote : null, omdbResult.Plot, omdbResult.Released, omdbResult.Notes.Where(u => u.Source == "Rotten Tomatoes").ToList()[0].Value);
-        return filmAvecRote;
+        return new Film(omdbResult.Title, omdbResult.ImdbId, omdbResult.Poster, int.TryParse(omdbResult.Year, out int yearAvecRote) ? yearAvecRote : null, omdbResult.Plot, omdbResult.Released, omdbResult.Notes.Where(u => u.Source == "Rotten Tomatoes").ToList()[0].Value);
         }
         catch (InvalidOperationException)
         {

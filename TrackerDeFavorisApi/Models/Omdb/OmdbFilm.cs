@@ -19,7 +19,6 @@ public class OmdbFilm {
 
     public override string ToString()
     {
-        string stringFinal = $@" Titre du film : {Title}, Poster : {Poster}, Sites : {ImdbId}";
-        return stringFinal;
+        return $@" Titre du film : {Title}, Poster : {Poster}, Sites : {ImdbId}";
     }
 }
