@@ -39,8 +39,7 @@ public class FilmService
 		// returned.
 		foreach (int id in ids)
 		{
-			Film f = await context.films.SingleAsync(f => f.Id == id);
-			films.Add(f);
+			films.Add(await context.films.SingleAsync(f => f.Id == id));
 		}
 		await context.DisposeAsync();
 		return films;
